@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Areas_Administration_Views_ManageUser_Details), @"mvc.1.0.view", @"/Areas/Administration/Views/ManageUser/Details.cshtml")]
 
 namespace AspNetCoreGeneratedDocument
 {
@@ -10,29 +11,21 @@ namespace AspNetCoreGeneratedDocument
     using Microsoft.AspNetCore.Mvc.Cors;
     using Microsoft.AspNetCore.Mvc.Rendering;
     using Microsoft.AspNetCore.Mvc.ViewFeatures;
-    using Sellerix.AreasConfiguration.Attributes;
-    using Sellerix.HtmlExtensions;
     using Sellerix.JqGrid;
-    using Sellerix.Authorization.Web.Logic.Core.HtmlExtension;
-    using Sellerix.BaseCommon.Web.Area;
     using Sellerix.Paginator;
     using Microsoft.AspNetCore.Authorization;
     using Microsoft.AspNetCore.Identity;
     using Sellerix.Authorization.Web.Area.Areas.Administration.Controllers;
-    using Sellerix.AreasConfiguration.Web;
     using Microsoft.AspNetCore.Http.Features;
     using Sellerix.Authorization.Web.Area.Areas.Administration.Models;
     using Microsoft.AspNetCore.StaticFiles;
-    using Sellerix.Authorization.Web.Area.Areas.Administration.Models.Enums;
     using Microsoft.Extensions.FileProviders;
-    using Sellerix.Authorization.Web.Area.Areas.Administration.Models.Models;
     #line 1 "/Areas/Administration/Views/ManageUser/Details.cshtml"
     using Sellerix.Authorization.Web.Area.Areas.Administration.Models;
 
     #line default
     #line hidden
     #line 2 "/Areas/Administration/Views/ManageUser/Details.cshtml"
-    using Sellerix.Authorization.Web.Area.Extensions;
 
     #line default
     #line hidden
