@@ -20,13 +20,16 @@ public class UserEditViewModel
 
 	public string? Email { get; set; }
 
+	[Display(Name = "New password")]
 	[DataType(DataType.Password)]
 	public string? NewPassword { get; set; }
 
+	[Display(Name = "Confirm new password")]
 	[DataType(DataType.Password)]
 	[Compare(nameof(NewPassword))]
 	public string? ConfirmNewPassword { get; set; }
 
+	[Display(Name = "Google email")]
 	public string? GoogleEmail { get; set; }
 
 	/// <summary>

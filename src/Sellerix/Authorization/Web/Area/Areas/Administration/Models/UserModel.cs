@@ -33,10 +33,12 @@ public class UserModel
 	[DataType(DataType.Password)]
 	public string? Password { get; set; }
 
+	[Display(Name = "Confirm password")]
 	[DataType(DataType.Password)]
 	[Compare(nameof(Password))]
 	public string? ConfirmPassword { get; set; }
 
+	[Display(Name = "Google email")]
 	public string? GoogleEmail { get; set; }
 
 	/// <summary>
