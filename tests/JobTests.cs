@@ -139,7 +139,7 @@ public class JobTests(App app) : IClassFixture<App>
 	}
 
 	[Fact]
-	public async Task Edit_WithAMismatchedConfirmation_OrOfOnesOwnAccount_ChangesNothing()
+	public async Task Edit_WithAMismatchedConfirmation_AWeakPassword_OrOfOnesOwnAccount_ChangesNothing()
 	{
 		var user = await app.NewUser($"{Unique()}@example.com", ["Admin"]);
 		var admin = await app.SignIn(AdminEmail, AdminPassword);
@@ -148,6 +148,7 @@ public class JobTests(App app) : IClassFixture<App>
 		var response = await Submit(admin, edit, ("NewPassword", "New#word2"), ("ConfirmNewPassword", "Other#word2"), ("SelectedRoles", "User"));
 
 		Assert.Equal(edit, PathOf(response));
+		Assert.Equal(edit, PathOf(await Submit(admin, edit, ("NewPassword", "weak"), ("ConfirmNewPassword", "weak"), ("SelectedRoles", "User"))));
 		Assert.Equal(["Admin"], await app.Users(users => users.GetRolesAsync(user)));
 		Assert.Equal("/Administration/ManageUser", await app.SignInEndsOn(user.UserName!, Password));
 

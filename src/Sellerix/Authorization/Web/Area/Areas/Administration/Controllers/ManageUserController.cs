@@ -227,12 +227,15 @@ public class ManageUserController : CustomAdministrationController
 			{
 				return RedirectToAction("Details", new { id });
 			}
-			// A non-null new password replaces the old one by removing it first; if adding fails,
-			// the user is left with no password.
+			// A non-null new password replaces the old one only if it passes the password rules;
+			// otherwise nothing is changed and the form is shown again.
 			if (model.ConfirmNewPassword != null)
 			{
-				await _userManager.RemovePasswordAsync(user);
-				await _userManager.AddPasswordAsync(user, model.ConfirmNewPassword);
+				var passwordResult = await _userManager.ResetPasswordAsync(user, await _userManager.GeneratePasswordResetTokenAsync(user), model.ConfirmNewPassword);
+				if (!passwordResult.Succeeded)
+				{
+					return RedirectToAction("Edit", new { id });
+				}
 			}
 
 			await HandleGoogleLoginChanges(user, model.GoogleEmail);
