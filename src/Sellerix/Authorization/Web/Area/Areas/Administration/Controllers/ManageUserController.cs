@@ -145,17 +145,23 @@ public class ManageUserController : CustomAdministrationController
 						// SelectedRoles is a comma-separated list; empty entries such as in
 						// "Admin,,User" are dropped before assignment.
 						string[] roleNames = model.SelectedRoles!.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-						// The results of the role and login calls are not checked, so a failure
-						// there still redirects as if the account was fully created.
+						// The result of the role call is not checked, so a failure there still
+						// redirects as if the account was fully created.
 						await _userManager.AddToRolesAsync(user, roleNames);
 					}
 
 					if (!string.IsNullOrEmpty(model.GoogleEmail))
 					{
 						var login = new UserLoginInfo("Google", model.GoogleEmail, "Google");
-						await _userManager.AddLoginAsync(user, login);
+						adminResult = await _userManager.AddLoginAsync(user, login);
 					}
-					return RedirectToAction("Index");
+					if (adminResult.Succeeded)
+					{
+						return RedirectToAction("Index");
+					}
+					// A Google email that another account holds undoes the creation, and the form
+					// shows why.
+					await _userManager.DeleteAsync(user);
 				}
 				foreach (var error in adminResult.Errors)
 				{
@@ -299,11 +305,13 @@ public class ManageUserController : CustomAdministrationController
 			}
 			else if (currentGoogleLogin.ProviderKey != newGoogleEmail)
 			{
-				// The old login is removed before the new one is added, so only one Google login
-				// is kept per user.
-				await _userManager.RemoveLoginAsync(user, currentGoogleLogin.LoginProvider, currentGoogleLogin.ProviderKey);
+				// The old login is removed once the new one is added, so only one Google login
+				// is kept per user, and the old one stays when the new email is taken.
 				var newLogin = new UserLoginInfo("Google", newGoogleEmail, "Google");
-				await _userManager.AddLoginAsync(user, newLogin);
+				if ((await _userManager.AddLoginAsync(user, newLogin)).Succeeded)
+				{
+					await _userManager.RemoveLoginAsync(user, currentGoogleLogin.LoginProvider, currentGoogleLogin.ProviderKey);
+				}
 			}
 		}
 	}
