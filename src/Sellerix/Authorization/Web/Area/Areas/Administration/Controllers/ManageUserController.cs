@@ -71,8 +71,7 @@ public class ManageUserController : CustomAdministrationController
 		}
 		// Paging runs in memory over the already materialised list, so every matching row is
 		// loaded before the page of RowsPerPage is cut.
-		IQueryable<UserJqModel> queryable = userModels.AsQueryable();
-		var pg = queryable.Paginate(grid.RowsPerPage, grid.Page, x => x);
+		var pg = userModels.AsQueryable().Paginate(grid.RowsPerPage, grid.Page, x => x);
 		return this.JqGridJsonResult(pg);
 	}
 
